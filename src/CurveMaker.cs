@@ -1,0 +1,119 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// ExecuteInEditMode makes Update and gizmos redraw while editing.
+/// </summary>
+[ExecuteInEditMode]
+public class CurveMaker : MonoBehaviour
+{
+    public int numberOfPointsInCurve;
+    private List<GameObject> CalculatedPoints = new List<GameObject>();
+    public Transform[] points;
+    public Vector3[] calculatedPoints;
+    public Vector3[] PointPos;
+    private int check;
+    private int lastCheck;
+    public Vector3 rotDirection;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        // points must be non-empty, or indexing Length - 1 throws.
+        if(points[points.Length-1] != null)
+        {
+            points[points.Length - 1].localEulerAngles = rotDirection;
+        }
+
+
+        check = PointPos.Length;
+        // The array is rebuilt only when the stored length changes between frames, comparing
+        // against its own previous length.
+        if(lastCheck != check)
+        {
+            PointPos = new Vector3[points.Length];
+        }
+        lastCheck = check;
+
+
+        for (int i = 0; i < points.Length; i++)
+        {
+            // Each entry in points must be assigned, or localPosition throws.
+            PointPos[i] = points[i].localPosition;
+        }
+        calculatedPoints = DrawCurve();
+    }
+
+    /// <summary>
+    /// Samples a single quadratic Bezier through points 0 to 2; at least 3 points are needed.
+    /// </summary>
+    Vector3[] DrawCurve()
+    {
+        if (points.Length == 0 || numberOfPointsInCurve == 0)
+        {
+            
+            return null;
+        }
+           
+
+        int pointsInCurve = 0;
+        pointsInCurve = numberOfPointsInCurve * 3;
+        Vector3[] curvePoints = new Vector3[pointsInCurve];
+
+        int counter = 0;
+
+        // With 5 points and 10 requested, the loop runs 30/2 = 15 times and leaves the rest at
+        // zero. With exactly 2 points the divisor is 0 and this throws.
+        for (int i = 0; i < pointsInCurve/((points.Length-1)/2); i++)
+        {
+            float t = (float)i / (float)pointsInCurve;
+            curvePoints[counter] = CalculateShortPath(t, points[0].position, points[1].position, points[2].position);
+            
+            counter++;
+        }
+        return curvePoints;
+        
+    }
+
+    /// <summary>
+    /// Quadratic Bezier: (1-t)²p0 + 2(1-t)t·p1 + t²p2.
+    /// </summary>
+    Vector3 CalculateShortPath(float t, Vector3 p0, Vector3 p1, Vector3 p2)
+    {
+        float u = 1 - t;
+        float tt = t * t;
+        float uu = u * u;
+
+
+        Vector3 p = uu * p0;
+        p += 2 * u * t * p1;
+        p += tt * p2;
+        return p;
+    }
+
+    private void OnDrawGizmos()
+    {
+        // DrawCurve runs again on every call, building a new array each time.
+        if(DrawCurve() == null)
+        {
+            return;
+        }
+        for (int i = 0; i < DrawCurve().Length; i++)
+        {
+            Gizmos.DrawSphere(DrawCurve()[i], 0.3f);
+        }
+
+        for (int i = 0; i < points.Length; i++)
+        {
+            Gizmos.DrawSphere(points[i].position, 1);
+
+        }
+
+    }
+}

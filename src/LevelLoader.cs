@@ -1,0 +1,32 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using TMPro;
+using UnityEngine.UI;
+
+public class LevelLoader : MonoBehaviour
+{
+    void Awake()
+    {
+    }
+
+    void Start()
+    {
+        // After a one-second pause this loads build index 1, so the first level must sit there in
+        // Build Settings.
+        StartCoroutine(LoadAsynchronously(1));
+    }
+
+    IEnumerator LoadAsynchronously(int sceneIndex)
+    {
+        yield return new WaitForSeconds(1f);
+        AsyncOperation operation = SceneManager.LoadSceneAsync(sceneIndex);
+
+        while (!operation.isDone)
+        {
+            float progress = Mathf.Clamp01(operation.progress / .9f);
+            yield return null;
+        }
+    }
+}
