@@ -685,7 +685,7 @@ public class EnemyController : MonoBehaviour
             for (int j = 0; j < enemy.Length; j++)
             {
                 var item = enemy[j];
-                if (enemyName == item.enemyName)
+                if (item != this && enemyName == item.enemyName)
                 {
                     enemyName = gameManager.names[Random.Range(0, gameManager.names.Count - 1)];
                 }

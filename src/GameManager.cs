@@ -620,7 +620,7 @@ public class GameManager : MonoBehaviour
         order = new List<GameObject>();
         float playerDistanceHigh = 0;
         int indexHighest = 0;
-        for (int i = 0; i < enemies.Length - 1; i++)
+        for (int i = 0; i < enemies.Length; i++)
         {
             for (int j = 0; j < list.Count; j++)
             {
@@ -634,6 +634,7 @@ public class GameManager : MonoBehaviour
             order.Add(list[indexHighest]);
             list.Remove(list[indexHighest]);
             playerDistanceHigh = 0;
+            indexHighest = 0;
         }
 
         // aliveOrder keeps the same ranking without enemies that are flying.
@@ -811,6 +812,7 @@ public class GameManager : MonoBehaviour
         player.transform.rotation = Quaternion.Euler(0, 0, 0);
         playerController.smootPos = 0;
         playerController.playersKilled = 0;
+        killedPlayers.Clear();
         playerController.playerProgress = 0;
         playerController.isBoosted = false;
         yield return new WaitForSeconds(.1f);
