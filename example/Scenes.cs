@@ -53,25 +53,12 @@ public static class Scenes
         return box;
     }
 
-    static Sprite Sprite(string name)
+    /// <summary>A blank asset: a sprite, sound clip or material known only by its name.</summary>
+    static T Asset<T>(string name) where T : UnityEngine.Object, new()
     {
-        Sprite s = new Sprite();
-        s.name = name;
-        return s;
-    }
-
-    static AudioClip Clip(string name)
-    {
-        AudioClip c = new AudioClip();
-        c.name = name;
-        return c;
-    }
-
-    static Material Material(string name)
-    {
-        Material m = new Material();
-        m.name = name;
-        return m;
+        T asset = new T();
+        asset.name = name;
+        return asset;
     }
 
     static GameObject Template(GameObject g)
@@ -152,7 +139,7 @@ public static class Scenes
         List<Sound> sounds = new List<Sound>();
         Func<string, bool, bool, string> sound = (name, loop, oneShot) =>
         {
-            sounds.Add(new Sound { name = name, clip = Clip(name), volume = 1, pitch = 1, loop = loop, playOneShot = oneShot });
+            sounds.Add(new Sound { name = name, clip = Asset<AudioClip>(name), volume = 1, pitch = 1, loop = loop, playOneShot = oneShot });
             return name;
         };
         sound("Main", true, false);
@@ -173,9 +160,9 @@ public static class Scenes
         PathCreator path = Make("PathCreator").AddComponent<PathCreator>();
         path.numberOfPointsInCurve = 20;
         path.PathLenght = 6;
-        path.slope = .3f;
-        path.roadMat = new[] { Material("Road blue"), Material("Road yellow") };
-        path.waterMaterial = Material("Water");
+        path.slope = .1f;
+        path.roadMat = new[] { Asset<Material>("Road blue"), Asset<Material>("Road yellow") };
+        path.waterMaterial = Asset<Material>("Water");
         path.roadWidth = 4;
         path.roadWidthPoints = 6;
         path.finishAngles = Vector3.zero;
@@ -193,7 +180,7 @@ public static class Scenes
         GameObject gayzir = Make("Geyser");
         gayzir.tag = "Gayzir";
         gayzir.transform.position = new Vector3(12, 0, 20);
-        gayzir.AddComponent<AudioSource>().clip = Clip("Geyser");
+        gayzir.AddComponent<AudioSource>().clip = Asset<AudioClip>("Geyser");
         gayzir.AddComponent<MuteOnLoad>();
 
         // UI
@@ -239,15 +226,15 @@ public static class Scenes
         controller.sensitivity = Sensitivity;
         controller.playerPosOffset = 3.6f;
         controller.acceleration = 1;
-        controller.maxMovementSpeed = 36;
+        controller.maxMovementSpeed = 34.5f;
         controller.rotationSmoothness = .1f;
         controller.collisionRotationSpeed = 1;
         controller.rotSensitivity = 150;
         controller.rotationSmoothing = 8;
-        controller.jumpVelocity = 6;
+        controller.jumpVelocity = 2;
         controller.landDistance = 4;
         controller.resetHeight = 15;
-        controller.rayLength = 3;
+        controller.rayLength = 4;
         player.AddComponent<JumpController>();
         follow.player = player.transform;
         follow.posOffset = new Vector3(0, 3, -9);
@@ -299,8 +286,8 @@ public static class Scenes
         gm.gameStartScreen = hud;
         gm.enemyNamesObj = labels;
         gm.namePlacementOffset = new Vector3(0, 2, 0);
-        gm.greenButton = Sprite("Green button");
-        gm.greyButton = Sprite("Grey button");
+        gm.greenButton = Asset<Sprite>("Green button");
+        gm.greyButton = Asset<Sprite>("Grey button");
         gm.unlockWindow = unlock;
         gm.WindowCoinCost = price;
         gm.gameOverScreen = gameOver;
@@ -308,8 +295,8 @@ public static class Scenes
         gm.editedPlayerName = NameField;
         gm.startScreenAnimator = startAnimator;
         gm.settingsScreenObj = settings;
-        gm.soundEnabled = Sprite("Sound on");
-        gm.soundDisabled = Sprite("Sound off");
+        gm.soundEnabled = Asset<Sprite>("Sound on");
+        gm.soundDisabled = Asset<Sprite>("Sound off");
         gm.pauseScreen = pause;
         gm.colectedCoinsText = coinText;
         gm.secondaryCanvas = secondary;

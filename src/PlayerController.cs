@@ -162,7 +162,7 @@ public class PlayerController : MonoBehaviour
     private void FixedUpdate()
     {
         // A short ray from the model toward the lean finds a rival at the side and throws it off.
-        if (!gameManager.gameHasStarted || isFlying || isAtTheEnd)
+        if (!gameManager.gameHasStarted || isFlying || isAtTheEnd || zRot == 0)
         {
             return;
         }
