@@ -31,7 +31,6 @@ public class PlayerController : MonoBehaviour
     [Range(0, 150)] public float rotSensitivity;
     public float rotationSmoothing;
     public float smootPos;
-    float mousePos;
     float lastMousePos;
     public float maxMovementSpeed;
     public float playerProgress;
@@ -153,9 +152,8 @@ public class PlayerController : MonoBehaviour
         {
             return 0;
         }
-        mousePos = Input.mousePosition.x;
-        float drag = (mousePos - lastMousePos) / Screen.width * rotSensitivity * sensitivity.value;
-        lastMousePos = mousePos;
+        float drag = (Input.mousePosition.x - lastMousePos) / Screen.width * rotSensitivity * sensitivity.value;
+        lastMousePos = Input.mousePosition.x;
         return drag;
     }
 
