@@ -506,10 +506,12 @@ public class JobTests
         Assert.Equal(new Vector3(1, 4, 3), follower.transform.position);
 
         GameObject line = new GameObject("Line");
-        foreach (int z in new[] { 0, 10, 20, 30 })
-            new GameObject("Stop").transform.SetParent(line.transform);
         for (int i = 0; i < 4; i++)
-            line.transform.GetChild(i).position = new Vector3(0, 0, 10 * i);
+        {
+            Transform stop = new GameObject("Stop").transform;
+            stop.SetParent(line.transform);
+            stop.position = new Vector3(0, 0, 10 * i);
+        }
         CubeMover cube = new GameObject("Cube").AddComponent<CubeMover>();
         cube.pointsParent = line.transform;
         cube.movementSpeed = 10;
