@@ -353,7 +353,7 @@ public class GameManager : MonoBehaviour
                 }
                 else if (characterSellectScreen.activeInHierarchy == true)
                 {
-                    FindObjectOfType<CharacterSellect>().StopSelecting();
+                    (enviromentSelect.isSelecting ? enviromentSelect : characterSelect).StopSelecting();
                 }
                 else if (settingsScreenObj.activeInHierarchy == true)
                 {

@@ -430,6 +430,10 @@ public class JobTests
         Play.Do("press settings", "wait 1", "key Escape", "wait 1");
         Assert.False(gm.settingsScreenObj.activeSelf);
         Assert.True(gm.startScreenObj.activeSelf);
+        Play.Do("press environments", "wait 2", "key Escape", "wait 2");
+        Assert.False(gm.enviromentSelect.isSelecting);
+        Assert.False(gm.characterSelect.isSelecting);
+        Assert.True(gm.startScreenObj.activeSelf);
 
         Play.StartRace(gm);
         Play.Do("press pause");
