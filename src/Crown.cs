@@ -56,9 +56,8 @@ public class Crown : MonoBehaviour
                 }
                 else { this.transform.localPosition = posOffset; }
 
-                // Passes quaternion components as Euler angles; X is fixed at -90 and the spin
-                // comes from the line below.
-                this.transform.localRotation = Quaternion.Euler(-90, this.transform.localRotation.y, this.transform.localRotation.z);
+                // X is fixed at -90 and Y and Z keep the spin from the line below.
+                this.transform.localRotation = Quaternion.Euler(-90, this.transform.localEulerAngles.y, this.transform.localEulerAngles.z);
 
             }
             else
@@ -69,7 +68,7 @@ public class Crown : MonoBehaviour
                 this.transform.SetParent(gameManager.aliveOrder[0].transform.GetChild(0));
                 this.transform.localPosition = posOffset;
 
-                this.transform.localRotation = Quaternion.Euler(-90, this.transform.localRotation.y, this.transform.localRotation.z);
+                this.transform.localRotation = Quaternion.Euler(-90, this.transform.localEulerAngles.y, this.transform.localEulerAngles.z);
 
             }
 

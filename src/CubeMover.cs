@@ -45,8 +45,8 @@ public class CubeMover : MonoBehaviour
         this.transform.position = Vector3.Lerp(pointsParent.GetChild(current - 1).position, pointsParent.GetChild(current).position, (playerDistance - distances[current - 1]) / (distances[current] - distances[current - 1]));
 
 
-        // At the last segment, current + 1 is out of range and GetChild throws.
-        transform.LookAt(pointsParent.GetChild(current + 1));
+        // On the last segment it faces the last point.
+        transform.LookAt(pointsParent.GetChild(Mathf.Min(current + 1, pointsParent.childCount - 1)));
 
     }
 

@@ -32,9 +32,8 @@ public class CurveMaker : MonoBehaviour
         }
 
 
-        check = PointPos.Length;
-        // The array is rebuilt only when the stored length changes between frames, comparing
-        // against its own previous length.
+        check = points.Length;
+        // The array is rebuilt whenever the number of points changes.
         if(lastCheck != check)
         {
             PointPos = new Vector3[points.Length];
@@ -55,7 +54,7 @@ public class CurveMaker : MonoBehaviour
     /// </summary>
     Vector3[] DrawCurve()
     {
-        if (points.Length == 0 || numberOfPointsInCurve == 0)
+        if (points.Length < 3 || numberOfPointsInCurve == 0)
         {
             
             return null;
@@ -68,9 +67,7 @@ public class CurveMaker : MonoBehaviour
 
         int counter = 0;
 
-        // With 5 points and 10 requested, the loop runs 30/2 = 15 times and leaves the rest at
-        // zero. With exactly 2 points the divisor is 0 and this throws.
-        for (int i = 0; i < pointsInCurve/((points.Length-1)/2); i++)
+        for (int i = 0; i < pointsInCurve; i++)
         {
             float t = (float)i / (float)pointsInCurve;
             curvePoints[counter] = CalculateShortPath(t, points[0].position, points[1].position, points[2].position);

@@ -292,7 +292,7 @@ public class EnemyController : MonoBehaviour
                 int pointIndex = GetPointByDistance();
                 // Position is only set strictly between the first and last points; on any other
                 // index, including -1 past the end, the rival stops moving and is marked complete.
-                if (pointIndex > 0 && pointIndex < calculatedPoints.Count - 1 && calculatedPoints[pointIndex - 1] != null && calculatedPoints[pointIndex] != null && distances[pointIndex - 1] > 0f && distances[pointIndex] > 0f)
+                if (pointIndex > 0 && pointIndex < calculatedPoints.Count - 1 && calculatedPoints[pointIndex - 1] != null && calculatedPoints[pointIndex] != null && distances[pointIndex - 1] >= 0f && distances[pointIndex] > 0f)
                 {
                     aditionalDist = playerDistance - (distances[pointIndex - 1] / (distances[pointIndex] - distances[pointIndex - 1]));
                     // The fraction along the segment is the distance past the previous point over

@@ -36,10 +36,8 @@ public class FollowTarget : MonoBehaviour
                         transform.position = target.transform.position + Vector3.right * PositionOffset.x + Vector3.up * PositionOffset.y + Vector3.forward * PositionOffset.z;
                         if (hasToRotate)
                         {
-                            // Adds offsets to the raw quaternion x, y and z, not to Euler angles,
-                            // so the target's turning has almost no effect and the offset mostly
-                            // decides the angle.
-                            transform.rotation = Quaternion.Euler(target.transform.rotation.x + RotationOffset.x, target.transform.rotation.y + RotationOffset.y, target.transform.rotation.z + RotationOffset.z);
+                            // The target's Euler angles plus the rotation offset.
+                            transform.rotation = Quaternion.Euler(target.transform.eulerAngles.x + RotationOffset.x, target.transform.eulerAngles.y + RotationOffset.y, target.transform.eulerAngles.z + RotationOffset.z);
                         }
                         else
                         {
@@ -54,7 +52,7 @@ public class FollowTarget : MonoBehaviour
                         transform.position = Vector3.Lerp(transform.position, posOffset, Time.deltaTime * 15);
                         if (hasToRotate)
                         {
-                            transform.rotation = Quaternion.Euler(target.transform.rotation.x + RotationOffset.x, target.transform.rotation.y + RotationOffset.y, target.transform.rotation.z + RotationOffset.z);
+                            transform.rotation = Quaternion.Euler(target.transform.eulerAngles.x + RotationOffset.x, target.transform.eulerAngles.y + RotationOffset.y, target.transform.eulerAngles.z + RotationOffset.z);
                         }
                         else
                         {

@@ -288,8 +288,8 @@ public class PathCreator : MonoBehaviour
             float lenght = 0;
             for (int i = 0; i < CalculatedPoints[h].transform.childCount; i++)
             {
-                // Requires at least i+4 children. Near the end of a tile this reads ahead of i.
-                if (i % numberOfPointsInCurve == 1 && i >= 20)
+                // Reads ahead of i, so near the end of a tile the last spacing is kept.
+                if (i % numberOfPointsInCurve == 1 && i >= 20 && i + 3 < CalculatedPoints[h].transform.childCount)
                 {
                     lenght = Vector3.Distance(CalculatedPoints[h].transform.GetChild(i + 2).position, CalculatedPoints[h].transform.GetChild(i + 3).position);
                 }
@@ -490,7 +490,7 @@ public class PathCreator : MonoBehaviour
         List<Vector3> pointsArray = new List<Vector3>();
         for (int i = 0; i < 10; i++)
         {
-            pointsArray.Add(CalculateShortPath(i, points[m].position, points[m + 1].position, points[m + 2].position));
+            pointsArray.Add(CalculateShortPath(i / 10f, points[m].position, points[m + 1].position, points[m + 2].position));
         }
         return pointsArray.ToArray();
     }

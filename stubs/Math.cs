@@ -208,6 +208,7 @@ public static class Mathf
     public static float Cos(float f) => MathF.Cos(f);
     public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
     public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
+    public static int Min(int a, int b) => Math.Min(a, b);
     public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
     public static float SmoothStep(float from, float to, float t)

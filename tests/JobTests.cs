@@ -112,6 +112,12 @@ public class JobTests
         Assert.False(gm.gameHasStarted);
         Assert.True(gm.startScreenObj.activeSelf);
         Assert.Equal(0, player.playerDistance);
+
+        path.numberOfPointsInCurve = 4;
+        path.PathLenght = 7;
+        gm.StartCoroutine(gm.StartNewGame(true));
+        Host.Run(1);
+        Assert.All(path.CalculatedPoints, tile => Assert.Equal(28, tile.transform.childCount));
         Assert.Empty(Host.Errors);
     }
 
@@ -181,6 +187,13 @@ public class JobTests
         Play.Do("tap 540 900");
         for (int i = 0; i < 90 && !gm.gameHasStarted; i++)
             Host.Frame();
+        EnemyController third = Play.Rival(gm, 2);
+        third.movementSpeed = 0;
+        third.playerDistance = third.distances[1] / 2;
+        Host.Frame();
+        Vector3 start = third.calculatedPoints[0].transform.position, next = third.calculatedPoints[1].transform.position;
+        Vector3 along = Vector3.Lerp(start, next, third.playerDistance / third.distances[1]) + Vector3.up * third.playerPosOffset;
+        Assert.True(Vector3.Distance(along, third.transform.position) < 0.01f);
         EnemyController front = Play.Rival(gm, 0), back = Play.Rival(gm, 1);
         front.zRot = back.zRot = front.mouseMoveDistance = back.mouseMoveDistance = 0;
         front.playerDistance = 12;
@@ -210,6 +223,18 @@ public class JobTests
             Assert.Same(leader.transform.GetChild(0), Object.FindObjectOfType<Crown>().transform.parent);
         }
         Assert.True(swerved);
+        Transform crown = Object.FindObjectOfType<Crown>().transform;
+        int spins = 0;
+        for (int frame = 0; frame < 60; frame++)
+        {
+            Transform wearer = crown.parent;
+            Vector3 heading = crown.localRotation * Vector3.right;
+            Host.Frame();
+            double turned = System.Math.Acos(System.Math.Min(1, Vector3.Dot(heading, crown.localRotation * Vector3.right))) * 180 / System.Math.PI;
+            if (crown.parent == wearer && System.Math.Abs(turned - 1.5) < 0.1)
+                spins++;
+        }
+        Assert.True(spins > 50);
 
         Play.RideToFinish(player);
         Play.Do("wait 8");
@@ -508,6 +533,10 @@ public class JobTests
         follower.PositionOffset = new Vector3(0, 2, 0);
         Host.Frame();
         Assert.Equal(new Vector3(1, 4, 3), follower.transform.position);
+        target.transform.rotation = Quaternion.Euler(0, 90, 0);
+        follower.hasToRotate = true;
+        Host.Frame();
+        Assert.Equal(90, follower.transform.eulerAngles.y, 1);
 
         GameObject line = new GameObject("Line");
         for (int i = 0; i < 4; i++)
@@ -521,6 +550,8 @@ public class JobTests
         cube.movementSpeed = 10;
         Host.Run(0.5f);
         Assert.Equal(5.1f, cube.transform.position.z, 0);
+        Host.Run(2);
+        Assert.Equal(25.1f, cube.transform.position.z, 0);
 
         GameObject island = new GameObject("Island");
         island.transform.position = new Vector3(500, 500, 500);
@@ -550,6 +581,14 @@ public class JobTests
         Assert.Contains((new Vector3(1, 2, 3), 0.3f), Gizmos.Spheres);
         Assert.Contains((new Vector3(10, 0, 10), 1f), Gizmos.Spheres);
         Assert.Equal(6, Gizmos.Spheres.Count(s => s.radius == 0.3f && s.center != new Vector3(1, 2, 3)));
+        Host.Frame();
+        maker.points = maker.points.Concat(new[] { new GameObject("D").transform, new GameObject("E").transform }).ToArray();
+        Host.Frame();
+        Assert.Equal(5, maker.PointPos.Length);
+        Assert.NotEqual(Vector3.zero, maker.calculatedPoints[5]);
+        maker.points = maker.points[..2];
+        Host.Frame();
+        Assert.Null(maker.calculatedPoints);
 
         Assert.Equal(new Vector3(0.625f, 0, 4.375f), Bezier.EvaluateQuadratic(Vector3.zero, new Vector3(0, 0, 10), new Vector3(10, 0, 10), 0.25f));
 

@@ -46,6 +46,11 @@ public class RuleTests
         Play.StartRace(gm);
         Play.Do("wait 2");
         EnemyController[] rivals = Enumerable.Range(0, 4).Select(i => Play.Rival(gm, i)).ToArray();
+        for (int i = 0; i < 4; i++)
+            rivals[i].playerDistance = i == 3 ? 5 : -5;
+        Host.Frame();
+        Assert.Equal(gm.enemies[3], gm.order[0]);
+        Assert.Equal(4, gm.order.Count);
         float start = player.playerDistance;
         float[] offsets = { 20, -50, -5, -30 };
         for (int i = 0; i < 4; i++)
