@@ -69,7 +69,7 @@ public class CurveMaker : MonoBehaviour
 
         for (int i = 0; i < pointsInCurve; i++)
         {
-            float t = (float)i / (float)pointsInCurve;
+            float t = (float)i / pointsInCurve;
             curvePoints[counter] = CalculateShortPath(t, points[0].position, points[1].position, points[2].position);
             
             counter++;

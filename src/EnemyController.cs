@@ -156,7 +156,7 @@ public class EnemyController : MonoBehaviour
         {
             // Progress is the index of the nearest path point over the point count, so it runs
             // from 0 to just under 1; with 500 points, index 497 gives 0.994.
-            playerProgress = (float)FindClosestPointFloat() / (float)calculatedPoints.Count;
+            playerProgress = (float)FindClosestPointFloat() / calculatedPoints.Count;
         }
         // The rival shares the player's path points; until they are copied here the cumulative
         // distances are empty and movement cannot start.
@@ -168,7 +168,7 @@ public class EnemyController : MonoBehaviour
             playerProgress = 0;
             playerDistance = 0;
             zRot = 0;
-            playerProgress = (float)FindClosestPointFloat() / (float)calculatedPoints.Count;
+            playerProgress = (float)FindClosestPointFloat() / calculatedPoints.Count;
         }
         if (gameManager.gameHasStarted)
         {

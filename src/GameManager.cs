@@ -694,9 +694,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public int GetCredits()
     {
-        int credits = 0;
-        credits= Mathf.RoundToInt(0 + (130 - (playerController.position * 10)) + (killedPlayers.Count * 10));
-        return credits;
+        return 130 - playerController.position * 10 + killedPlayers.Count * 10;
     }
     /// <summary>
     /// Banks the reward and saves it first, then starts the fade-in that triggers the restart. If

@@ -828,7 +828,7 @@ public class PathCreator : MonoBehaviour
 
                 if (CurrRoadObject[i].RandomCount)
                 {
-                    count = (int)Mathf.RoundToInt(UnityEngine.Random.Range(CurrRoadObject[i].RandomCountRange.x, CurrRoadObject[i].RandomCountRange.y));
+                    count = Mathf.RoundToInt(UnityEngine.Random.Range(CurrRoadObject[i].RandomCountRange.x, CurrRoadObject[i].RandomCountRange.y));
                 }
                 else
                 {
@@ -856,7 +856,7 @@ public class PathCreator : MonoBehaviour
                             {
                                 if (CurrRoadObject[i].RandomCount)
                                 {
-                                    count = (int)Mathf.RoundToInt(UnityEngine.Random.Range(CurrRoadObject[i].RandomCountRange.x, CurrRoadObject[i].RandomCountRange.y));
+                                    count = Mathf.RoundToInt(UnityEngine.Random.Range(CurrRoadObject[i].RandomCountRange.x, CurrRoadObject[i].RandomCountRange.y));
                                 }
 
                                 for (int k = 0; k < count; k++)

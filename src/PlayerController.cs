@@ -70,7 +70,7 @@ public class PlayerController : MonoBehaviour
         if (gameManager.gameHasStarted && calculatedPoints.Count > 0)
         {
             int closest = FindClosestPointFloat();
-            playerProgress = (float)closest / (float)calculatedPoints.Count;
+            playerProgress = (float)closest / calculatedPoints.Count;
             float drag = GetDrag();
             if (!isFlying)
             {
