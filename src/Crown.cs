@@ -45,9 +45,8 @@ public class Crown : MonoBehaviour
                 // the leader and must be non-empty.
                 if (playerController.position == 1)
                 {
-                GameObject playerObject = playerController.gameObject;
                 // Parented to the first child, so offsets are local to that child.
-                this.transform.SetParent(playerObject.transform.GetChild(0));
+                this.transform.SetParent(playerController.transform.GetChild(0));
 
                 if(playerController.isFlying == true)
                     {
@@ -62,9 +61,6 @@ public class Crown : MonoBehaviour
             }
             else
             {
-                GameObject first = gameManager.aliveOrder[0].transform.GetChild(0).gameObject;
-
-
                 this.transform.SetParent(gameManager.aliveOrder[0].transform.GetChild(0));
                 this.transform.localPosition = posOffset;
 

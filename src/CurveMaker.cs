@@ -61,18 +61,13 @@ public class CurveMaker : MonoBehaviour
         }
            
 
-        int pointsInCurve = 0;
-        pointsInCurve = numberOfPointsInCurve * 3;
+        int pointsInCurve = numberOfPointsInCurve * 3;
         Vector3[] curvePoints = new Vector3[pointsInCurve];
-
-        int counter = 0;
 
         for (int i = 0; i < pointsInCurve; i++)
         {
             float t = (float)i / pointsInCurve;
-            curvePoints[counter] = CalculateShortPath(t, points[0].position, points[1].position, points[2].position);
-            
-            counter++;
+            curvePoints[i] = CalculateShortPath(t, points[0].position, points[1].position, points[2].position);
         }
         return curvePoints;
         

@@ -322,8 +322,7 @@ public class EnemyController : MonoBehaviour
                                 tempRots.z = -59;
                             }
                         }
-                        Quaternion rotx = Quaternion.Euler(tempRots);
-                        transform.rotation = rotx;
+                        transform.rotation = Quaternion.Euler(tempRots);
                     }
                 }
                 else
@@ -615,8 +614,7 @@ public class EnemyController : MonoBehaviour
                         tempRots.z = -54;
                     }
                 }
-                Quaternion rotx = Quaternion.Euler(tempRots);
-                transform.rotation = rotx;
+                transform.rotation = Quaternion.Euler(tempRots);
             }
         }
     }

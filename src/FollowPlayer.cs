@@ -99,7 +99,7 @@ public class FollowPlayer : MonoBehaviour
             }
             else
             {
-                if (!playerController.isAtTheEnd && !playerController.isAtTheEnd)
+                if (!playerController.isAtTheEnd)
                 {
                     shift = 0;
                     if (!gameManager.gameHasStarted)

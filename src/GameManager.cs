@@ -561,8 +561,7 @@ public class GameManager : MonoBehaviour
         float[] distances = new float[_enemies.Length];
         for (int i = 0; i < _enemies.Length; i++)
         {
-            float distance = Vector3.Distance(_player.transform.position, _enemies[i].transform.position);
-            distances[i] = distance;
+            distances[i] = Vector3.Distance(_player.transform.position, _enemies[i].transform.position);
         }
         return distances;
     }
@@ -573,7 +572,6 @@ public class GameManager : MonoBehaviour
     /// </summary>
     GameObject FindClosestEnemy()
     {
-        GameObject closestObject = null;
         for (int i = 0; i < order.Count; i++)
         {
             if (order[i].GetComponent<EnemyController>().playerDistance < playerController.playerDistance)
@@ -581,7 +579,7 @@ public class GameManager : MonoBehaviour
                 return order[i];
             }
         }
-        return closestObject;
+        return null;
     }
 
     /// <summary>
@@ -814,7 +812,7 @@ public class GameManager : MonoBehaviour
         playerController.playerProgress = 0;
         playerController.isBoosted = false;
         yield return new WaitForSeconds(.1f);
-        player.transform.GetChild(0).transform.localPosition = new Vector3(0,-3.76f, .23f);
+        player.transform.GetChild(0).localPosition = new Vector3(0,-3.76f, .23f);
         yield return new WaitForSeconds(.1f);
         playerController.hasReachedTheEnd = false;
         playerController.flag = false;
@@ -1052,8 +1050,7 @@ public class GameManager : MonoBehaviour
     }
     public EnviromentObjects GetEnviromentObjects(string name)
     {
-        EnviromentObjects enviromentObject = Array.Find(enviromentObjects, enviroment => enviroment.name == name);
-        return enviromentObject;
+        return Array.Find(enviromentObjects, enviroment => enviroment.name == name);
     }
     #endregion
 
@@ -1064,9 +1061,8 @@ public class GameManager : MonoBehaviour
     /// </summary>
     void ReadNames()
     {
-        names = new List<string>();
         string[] lines = Regex.Split(((TextAsset)Resources.Load("Names", typeof(TextAsset))).text, "\n");
-        names = lines.OfType<string>().ToList();
+        names = lines.ToList();
         for (int i = 0; i < names.Count; i++)
         {
             if (names[i] == "" || names[i] == " " || names[i] == "\n" || names[i] == null)

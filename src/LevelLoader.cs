@@ -25,7 +25,6 @@ public class LevelLoader : MonoBehaviour
 
         while (!operation.isDone)
         {
-            float progress = Mathf.Clamp01(operation.progress / .9f);
             yield return null;
         }
     }

@@ -208,7 +208,6 @@ public class PathCreator : MonoBehaviour
         for (int h = 0; h < CalculatedPoints.Count; h++)
         {
             CurvePoints = new List<CurvePoint>();
-            CurvePoints.Clear();
             //no curve at the finish
 
             for (int i = 0; i < PathLenght; i++)
@@ -230,7 +229,6 @@ public class PathCreator : MonoBehaviour
                 t.parent.transform.parent = PathPoints[h].transform;
             }
 
-            points = new Transform[0];
             // One slot for the anchor plus two (control and end) for each following curve parent.
             // For n children that is 1 + 2(n-1) = 2n - 1. For example, 4 children give 7 points
             // and 3 Bezier segments.
@@ -338,9 +336,6 @@ public class PathCreator : MonoBehaviour
                     , CalculatedPoints[h].transform.GetChild(i - 1).position.y - ((lenght) * (slope - 0.07f))
                     , CalculatedPoints[h].transform.GetChild(i).position.z);
                     }
-
-                    h = 0;
-                    continue;
                 }
                 else if (h == 2)
                 {
@@ -404,7 +399,6 @@ public class PathCreator : MonoBehaviour
         int index = 0;
         NumberOfPoints = 0;
         Positions = new List<Vector3>();
-        Positions.Clear();
 
         for (int j = 0; j < points.Length - 1; j += 2)
         {
@@ -449,10 +443,8 @@ public class PathCreator : MonoBehaviour
     void ReDrawCurve(Transform[] p, int currentTile)
     {
         int index = 0;
-        NumberOfPoints = 0;
         NumberOfPoints = numberOfPointsInCurve * CurvePoints.Count;
         Positions = new List<Vector3>();
-        Positions.Clear();
 
         for (int j = 0; j < points.Length - 1; j += 2)
         {
@@ -512,7 +504,6 @@ public class PathCreator : MonoBehaviour
     /// </summary>
     CurvePoint RandomCurve(bool getOnlyStraight)
     {
-        CurvePoint curvePoint;
         GameObject obj;
         GameObject obj1;
         GameObject obj2;
@@ -535,9 +526,7 @@ public class PathCreator : MonoBehaviour
             obj2.transform.localPosition = curve.point3;
             obj2.transform.localRotation = curve.point3Rot;
 
-            curvePoint = new CurvePoint("parent " + CurvePoints.Count + " - " + curve.name, obj, obj1, obj2);
-
-            return curvePoint;
+            return new CurvePoint("parent " + CurvePoints.Count + " - " + curve.name, obj, obj1, obj2);
         }
 
         Curve randomCurve = GetRandomCurve();
@@ -556,9 +545,7 @@ public class PathCreator : MonoBehaviour
         obj2.transform.localPosition = randomCurve.point3;
         obj2.transform.localRotation = randomCurve.point3Rot;
 
-        curvePoint = new CurvePoint("parent " + CurvePoints.Count + " - " + randomCurve.name, obj, obj1, obj2);
-
-        return curvePoint;
+        return new CurvePoint("parent " + CurvePoints.Count + " - " + randomCurve.name, obj, obj1, obj2);
     }
 
     /// <summary>
@@ -778,9 +765,7 @@ public class PathCreator : MonoBehaviour
         waterMesh.triangles = waterTriangulation;
         waterMesh.uv = waterTexture.ToArray();
 
-        Mesh[] meshes = { mesh, waterMesh };
-
-        return meshes;
+        return new Mesh[] { mesh, waterMesh };
     }
 
     float getPathLenght(int _index, Transform[] _points)
@@ -1027,7 +1012,6 @@ public class PathCreator : MonoBehaviour
                                         }
                                     }
                                     quaternion = Quaternion.Euler(rot);
-                                    objToSpawn = null;
                                     if (CurrRoadObject[i].spawnRandom)
                                     {
 
@@ -1206,7 +1190,6 @@ public class PathCreator : MonoBehaviour
                                 }
 
                                 quaternion = Quaternion.Euler(rot);
-                                objToSpawn = null;
                                 if (CurrRoadObject[i].spawnRandom)
                                 {
 
