@@ -238,13 +238,13 @@ public class EnemyController : MonoBehaviour
                     // hidden and a copy, parented under the jump animation, is shown in its place.
                     if (!jumpFlag)
                     {
-                        GameObject start = Instantiate(endPlayerJump, transform.GetChild(0).position, transform.GetChild(0).rotation);
-                        start.GetComponent<Animator>().enabled = true;
-                        start.transform.SetParent(transform);
+                        GameObject jump = Instantiate(endPlayerJump, transform.GetChild(0).position, transform.GetChild(0).rotation);
+                        jump.GetComponent<Animator>().enabled = true;
+                        jump.transform.SetParent(transform);
                         instancePlayerJump = Instantiate(transform.GetChild(0).gameObject, transform.GetChild(0).position, transform.GetChild(0).rotation);
-                        instancePlayerJump.transform.parent = start.transform;
+                        instancePlayerJump.transform.parent = jump.transform;
                         instancePlayerJump.GetComponent<Animator>().SetInteger("State", 2);
-                        start.GetComponent<Animator>().Play("End_dopad_enemy");
+                        jump.GetComponent<Animator>().Play("End_dopad_enemy");
                         transform.GetChild(0).gameObject.SetActive(false);
                         
                         isBoosted=false;
@@ -435,11 +435,11 @@ public class EnemyController : MonoBehaviour
             {
                 if (col.transform.tag == "Enemy")
                 {
-                    EnemyController player = col.transform.GetComponent<EnemyController>();
+                    EnemyController enemy = col.transform.GetComponent<EnemyController>();
                     // On a bump the rival in front gains the speed difference and this one stops
                     // dead, so the chaser ends up behind.
-                    float change = movementSpeed - player.movementSpeed;
-                    player.movementSpeed += Mathf.Abs(change);
+                    float change = movementSpeed - enemy.movementSpeed;
+                    enemy.movementSpeed += Mathf.Abs(change);
 
                     movementSpeed = 0;
 
@@ -447,7 +447,7 @@ public class EnemyController : MonoBehaviour
                     if (gameManager.gameHasStarted && !isBoosted && col != gameObject)
                     {
                         colided = true;
-                        player.colided = true;
+                        enemy.colided = true;
                     }
                 }
                 if (col.transform.tag == "Player")
@@ -520,7 +520,7 @@ public class EnemyController : MonoBehaviour
             return 0;
         }
         float dist = Mathf.Infinity;
-        int dist2 = 0;
+        int closestIndex = 0;
         for (int i = 0; i < calculatedPoints.Count; i++)
         {
             if (calculatedPoints[i] == null)
@@ -530,12 +530,12 @@ public class EnemyController : MonoBehaviour
             float _tempDist = Vector3.Distance(calculatedPoints[i].transform.position, transform.position);
             if (dist > _tempDist)
             {
-                dist2 = i;
+                closestIndex = i;
                 dist = _tempDist;
             }
 
         }
-        return dist2;
+        return closestIndex;
     }
 
     public GameObject FindClosestPoint()
@@ -575,13 +575,13 @@ public class EnemyController : MonoBehaviour
     /// Builds cumulative distances along the points; for points 0, 3 and 7 apart in a line it gives
     /// 0, 3, 7. Needs at least one point.
     /// </summary>
-    public float[] calculateDistances(GameObject[] _pointParent)
+    public float[] calculateDistances(GameObject[] _points)
     {
-        float[] distances = new float[_pointParent.Length];
+        float[] distances = new float[_points.Length];
         distances[0] = 0;
-        for (int i = 1; i < _pointParent.Length; i++)
+        for (int i = 1; i < _points.Length; i++)
         {
-            distances[i] = distances[i - 1] + Vector3.Distance(_pointParent[i].transform.position, _pointParent[i - 1].transform.position);
+            distances[i] = distances[i - 1] + Vector3.Distance(_points[i].transform.position, _points[i - 1].transform.position);
         }
         return distances;
     }
@@ -674,15 +674,15 @@ public class EnemyController : MonoBehaviour
 
     public void GetRandomName()
     {
-        EnemyController[] enemy = FindObjectsOfType<EnemyController>();
+        EnemyController[] enemies = FindObjectsOfType<EnemyController>();
         // Random.Range with ints leaves out the upper bound, so the last name in the list is never
         // chosen.
         enemyName = gameManager.names[Random.Range(0, gameManager.names.Count -1)];
-        for (int i = 0; i < enemy.Length; i++)
+        for (int i = 0; i < enemies.Length; i++)
         {
-            for (int j = 0; j < enemy.Length; j++)
+            for (int j = 0; j < enemies.Length; j++)
             {
-                var item = enemy[j];
+                var item = enemies[j];
                 if (item != this && enemyName == item.enemyName)
                 {
                     enemyName = gameManager.names[Random.Range(0, gameManager.names.Count - 1)];

@@ -1002,16 +1002,16 @@ public class GameManager : MonoBehaviour
             }
             else if (unlockedCharacters[index] == true)
             {
-                string lastName = player.transform.GetChild(0).name;
+                string lastModelName = player.transform.GetChild(0).name;
                 selectedCharacter = index;
                 Destroy(player.transform.GetChild(0).gameObject);
                 spawnedCharacter = Instantiate(characters[selectedCharacter], Vector3.zero, Quaternion.identity);
-                string curName = spawnedCharacter.name;
+                string newModelName = spawnedCharacter.name;
                 spawnedCharacter.transform.SetParent(player.transform);
                 spawnedCharacter.transform.localPosition = new Vector3(0, -3.6f, .23f);
                 // The selection sound plays only when the spawned prefab's name differs from the
                 // model it replaced.
-                if (lastName != curName)
+                if (lastModelName != newModelName)
                     audioManager.PlaySelectCharacterSound(spawnedCharacter.GetComponent<PlayerKillManager>().characterType);
             }
             SaveData();
@@ -1100,10 +1100,10 @@ public class GameManager : MonoBehaviour
     /// Tests the object's collider bounds against the main camera's view frustum, so the object
     /// must carry a Collider.
     /// </summary>
-    public bool ICanSee(GameObject Object)
+    public bool ICanSee(GameObject obj)
     {
         Plane[] planes = GeometryUtility.CalculateFrustumPlanes(Camera.main);
-        if (GeometryUtility.TestPlanesAABB(planes, Object.GetComponent<Collider>().bounds))
+        if (GeometryUtility.TestPlanesAABB(planes, obj.GetComponent<Collider>().bounds))
         {
             return true;
         }

@@ -212,21 +212,21 @@ public class PathCreator : MonoBehaviour
 
             for (int i = 0; i < PathLenght; i++)
             {
-                bool temp = false;
+                bool onlyStraight = false;
                 // && binds tighter than ||. The first two curves of tile 0, and the very last
                 // curve of tile 2, are forced straight, so the start and the finish are straight.
                 if (i < 2 && h == 0 || h == CalculatedPoints.Count - 1 && i == PathLenght - 1)
                 {
-                    temp = true;
+                    onlyStraight = true;
                 }
 
-                CurvePoint t = RandomCurve(temp);
+                CurvePoint curvePoint = RandomCurve(onlyStraight);
 
-                CurvePoints.Add(t);
+                CurvePoints.Add(curvePoint);
 
                 // New curve parents are appended after the first child of PathPoints[h].
                 // DeleteControlPoints always keeps child 0, so child 0 is the anchor.
-                t.parent.transform.parent = PathPoints[h].transform;
+                curvePoint.parent.transform.parent = PathPoints[h].transform;
             }
 
             // One slot for the anchor plus two (control and end) for each following curve parent.
@@ -734,22 +734,22 @@ public class PathCreator : MonoBehaviour
         // Two water vertices per point. Each step adds two triangles, 6 indices, using a single
         // winding only, unlike the road.
         int[] waterTriangulation = new int[verticesList.Count * 3];
-        int waterSectionVertor = 0;
+        int waterSectionVert = 0;
 
         // Vertices 2i and 2i+1 are the left and right water edge at point i. Each quad joins them
         // to 2i+2 and 2i+3 at the next point.
         for (int i = 0; i < points.Length - 2; i++)
         {
-            waterTriangulation[waterTriangleIndex + 0] = waterSectionVertor + 0;
-            waterTriangulation[waterTriangleIndex + 1] = waterSectionVertor + 2 + 1;
-            waterTriangulation[waterTriangleIndex + 2] = waterSectionVertor + 1;
+            waterTriangulation[waterTriangleIndex + 0] = waterSectionVert + 0;
+            waterTriangulation[waterTriangleIndex + 1] = waterSectionVert + 2 + 1;
+            waterTriangulation[waterTriangleIndex + 2] = waterSectionVert + 1;
 
-            waterTriangulation[waterTriangleIndex + 3] = waterSectionVertor + 0;
-            waterTriangulation[waterTriangleIndex + 4] = waterSectionVertor + 2;
-            waterTriangulation[waterTriangleIndex + 5] = waterSectionVertor + 2 + 1;
+            waterTriangulation[waterTriangleIndex + 3] = waterSectionVert + 0;
+            waterTriangulation[waterTriangleIndex + 4] = waterSectionVert + 2;
+            waterTriangulation[waterTriangleIndex + 5] = waterSectionVert + 2 + 1;
 
             waterTriangleIndex += 6;
-            waterSectionVertor += 2;
+            waterSectionVert += 2;
         }
 
         var waterTexture = new List<Vector2>();
@@ -783,13 +783,13 @@ public class PathCreator : MonoBehaviour
     /// Each point faces the next one with y flattened, so rotations are pure yaw and slopes never
     /// tilt the points. The last point keeps its previous rotation.
     /// </summary>
-    void SetPointRotations(GameObject getPoint)
+    void SetPointRotations(GameObject pointParent)
     {
-        for (int i = 0; i < getPoint.transform.childCount - 1; i++)
+        for (int i = 0; i < pointParent.transform.childCount - 1; i++)
         {
-            var targetRotation = getPoint.transform.GetChild(i + 1).position - getPoint.transform.GetChild(i).position;
-            targetRotation.y = 0;
-            getPoint.transform.GetChild(i).rotation = Quaternion.LookRotation(targetRotation);
+            var direction = pointParent.transform.GetChild(i + 1).position - pointParent.transform.GetChild(i).position;
+            direction.y = 0;
+            pointParent.transform.GetChild(i).rotation = Quaternion.LookRotation(direction);
         }
     }
 
@@ -889,16 +889,16 @@ public class PathCreator : MonoBehaviour
                                         }
                                         else
                                         {
-                                            bool canSpanw = true;
+                                            bool canSpawn = true;
                                             for (int o = 0; o < pointsUsed.Count; o++)
                                             {
                                                 if (pointsUsed[o] == (j - 1) - k)
                                                 {
-                                                    canSpanw = false;
+                                                    canSpawn = false;
                                                 }
                                             }
 
-                                            if (canSpanw)
+                                            if (canSpawn)
                                             {
                                                 if (CurrRoadObject[i].RandomPos)
                                                 {

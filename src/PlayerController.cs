@@ -239,7 +239,7 @@ public class PlayerController : MonoBehaviour
     public int FindClosestPointFloat()
     {
         float dist = Mathf.Infinity;
-        int dist2 = 0;
+        int closestIndex = 0;
         for (int i = 0; i < calculatedPoints.Count; i++)
         {
             if (calculatedPoints[i] == null)
@@ -249,11 +249,11 @@ public class PlayerController : MonoBehaviour
             float _tempDist = Vector3.Distance(calculatedPoints[i].transform.position, transform.position);
             if (dist > _tempDist)
             {
-                dist2 = i;
+                closestIndex = i;
                 dist = _tempDist;
             }
         }
-        return dist2;
+        return closestIndex;
     }
 
     /// <summary>
@@ -272,13 +272,13 @@ public class PlayerController : MonoBehaviour
         return -1;
     }
 
-    public float[] calculateDistances(GameObject[] _pointParent)
+    public float[] calculateDistances(GameObject[] _points)
     {
-        float[] distances = new float[_pointParent.Length];
+        float[] distances = new float[_points.Length];
         distances[0] = 0;
-        for (int i = 1; i < _pointParent.Length; i++)
+        for (int i = 1; i < _points.Length; i++)
         {
-            distances[i] = distances[i - 1] + Vector3.Distance(_pointParent[i].transform.position, _pointParent[i - 1].transform.position);
+            distances[i] = distances[i - 1] + Vector3.Distance(_points[i].transform.position, _points[i - 1].transform.position);
         }
         return distances;
     }
