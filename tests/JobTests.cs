@@ -5,11 +5,11 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>One test for each job of the design (section 6), run through the example's scenes.</summary>
+/// <summary>One test for each of the game's jobs, run through the example's scenes.</summary>
 public class JobTests
 {
     [Fact]
-    public void Job01_LoadingScreenCountsDotsThenOpensTheGame()
+    public void LoadingScreenCountsDotsThenOpensTheGame()
     {
         Play.Fresh();
         Scenes.Start();
@@ -31,7 +31,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job02_TextsAreGermanForAGermanSystem()
+    public void TextsAreGermanForAGermanSystem()
     {
         Play.Fresh("de_DE.UTF-8");
         Scenes.Start();
@@ -48,7 +48,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job03_ProgressIsSeededOnTheFirstRunAndSurvivesARestart()
+    public void ProgressIsSeededOnTheFirstRunAndSurvivesARestart()
     {
         GameManager gm = Play.Start();
         Assert.Equal(0, gm.gameCredit);
@@ -85,7 +85,7 @@ public class JobTests
     static int Count(string meshName) => Object.FindObjectsOfType<MeshFilter>().Count(f => f.mesh != null && f.mesh.name == meshName && f.mesh.vertices.Length > 0);
 
     [Fact]
-    public void Job04_TrackIsBuiltDownhillWithMeshesObjectsAndFinishAndRebuiltForANewRace()
+    public void TrackIsBuiltDownhillWithMeshesObjectsAndFinishAndRebuiltForANewRace()
     {
         GameManager gm = Play.Start();
         PathCreator path = Play.Track();
@@ -122,7 +122,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job05_ATapOffTheUiAfterTheDelayStartsTheOpeningMoveThenTheRace()
+    public void ATapOffTheUiAfterTheDelayStartsTheOpeningMoveThenTheRace()
     {
         GameManager gm = Play.Start();
         gm.starDelay = 0.5f;
@@ -148,7 +148,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job06_ThePlayerRidesAlongThePathLeansWithTheDragAndTheCameraFollows()
+    public void ThePlayerRidesAlongThePathLeansWithTheDragAndTheCameraFollows()
     {
         GameManager gm = Play.Start();
         PlayerController player = Play.Player(gm);
@@ -172,7 +172,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job07_RivalsAreNamedSwerveBumpRankWearTheCrownAndJumpAtTheFinish()
+    public void RivalsAreNamedSwerveBumpRankWearTheCrownAndJumpAtTheFinish()
     {
         GameManager gm = Play.Start();
         PlayerController player = Play.Player(gm);
@@ -257,7 +257,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08_LeaningPastTheRimThrowsThePlayerOffToFallIntoGameOverThenRetry()
+    public void LeaningPastTheRimThrowsThePlayerOffToFallIntoGameOverThenRetry()
     {
         GameManager gm = Play.Start(seed: 3);
         PlayerController player = Play.Player(gm);
@@ -281,7 +281,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job09_KnockingARivalOffCountsItAndPlaysItsVoiceLine()
+    public void KnockingARivalOffCountsItAndPlaysItsVoiceLine()
     {
         GameManager gm = Play.Start(seed: 5);
         PlayerController player = Play.Player(gm);
@@ -297,7 +297,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10_CoinsOnThePathAreCollectedAndHidden()
+    public void CoinsOnThePathAreCollectedAndHidden()
     {
         GameManager gm = Play.Start();
         List<GameObject> coins = Play.Track().RoadObjectParents.SelectMany(h => Enumerable.Range(0, h.transform.childCount).Select(i => h.transform.GetChild(i).gameObject)).Where(g => g.tag == "Coin").ToList();
@@ -311,7 +311,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_TheFinishShowsPositionAndRewardAndCollectSavesAndBuildsANewTrack()
+    public void TheFinishShowsPositionAndRewardAndCollectSavesAndBuildsANewTrack()
     {
         GameManager gm = Play.Start();
         PlayerController player = Play.Player(gm);
@@ -351,7 +351,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job12_CharacterShopBrowsesBuysInTwoPressesAndSelectsWithAVoiceLine()
+    public void CharacterShopBrowsesBuysInTwoPressesAndSelectsWithAVoiceLine()
     {
         GameManager gm = Play.Start();
         gm.gameCredit = 200;
@@ -390,7 +390,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job13_EnvironmentShopBuysAndSelectsAndTheTrackIsRebuiltInIt()
+    public void EnvironmentShopBuysAndSelectsAndTheTrackIsRebuiltInIt()
     {
         GameManager gm = Play.Start();
         gm.gameCredit = 200;
@@ -415,7 +415,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job14_SettingsSwitchSoundAndGeysersSetSensitivityAndTheNameIsTyped()
+    public void SettingsSwitchSoundAndGeysersSetSensitivityAndTheNameIsTyped()
     {
         GameManager gm = Play.Start();
         AudioManager audio = Object.FindObjectOfType<AudioManager>();
@@ -448,7 +448,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job15_PauseContinueBackgroundAndEscape()
+    public void PauseContinueBackgroundAndEscape()
     {
         GameManager gm = Play.Start();
         PlayerController player = Play.Player(gm);
@@ -488,7 +488,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job16_SoundsPlayByNameWithRandomVoiceLinesAndAnUnknownNameIsLogged()
+    public void SoundsPlayByNameWithRandomVoiceLinesAndAnUnknownNameIsLogged()
     {
         GameManager gm = Play.Start();
         AudioManager audio = Object.FindObjectOfType<AudioManager>();
@@ -509,7 +509,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job17_SceneProps()
+    public void SceneProps()
     {
         GameManager gm = Play.Start();
         FentelioMagickySkript prop = Object.FindObjectOfType<FentelioMagickySkript>();
