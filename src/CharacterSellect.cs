@@ -178,7 +178,6 @@ public class CharacterSellect : MonoBehaviour
     {
         for (int i = 0; i < objs.Length; i++)
         {
-            objs[i].transform.localPosition = new Vector3(0, 0, 0);
             objs[i].transform.localPosition = Vector3.right * (i * offset);
 
         }
@@ -220,7 +219,7 @@ public class CharacterSellect : MonoBehaviour
     /// <summary>
     /// Only works once gameManager.starDelay has dropped below zero.
     /// </summary>
-    public void StartSellecting(bool name)
+    public void StartSellecting(bool showNameEditor)
     {
         if (gameManager.starDelay < 0)
         {
@@ -247,7 +246,7 @@ public class CharacterSellect : MonoBehaviour
             }
 
             // Passing false hides the name editor for this session; StopSelecting shows it again.
-            if (!name)
+            if (!showNameEditor)
                 {
                     editName.SetActive(false);
                  }

@@ -34,6 +34,6 @@ public class MoveMaterial : MonoBehaviour
             textureMoveSpeed.y = 0;
         }
 
-        material.SetTextureOffset("_MainTex", new Vector2(textureMoveSpeed.x, textureMoveSpeed.y));
+        material.SetTextureOffset("_MainTex", textureMoveSpeed);
     }
 }
